@@ -342,7 +342,7 @@ namespace Weldaria.Common.Object {
 				p_DBMacroStates[p_intIndex].DBMacro_State_sqlTransaction = null;
 				p_DBMacroStates[p_intIndex].DBMacro_State_TransactionMode = TransactionMode.Nothing;
 				p_DBMacroStates[p_intIndex].DBMacro_State_nCommandTimeOut = p_DBMacro_ConnectionInfos[p_intIndex].nCommandTimeOut;
-				p_DBMacroStates[p_intIndex].nLogKind_Level = p_DBMacroStates[p_intIndex].nLogKind_Level;
+				p_DBMacroStates[p_intIndex].nLogKind_Level = p_DBMacro_ConnectionInfos[p_intIndex].nLogKind_Level;
 
 				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log = new SqlConnection();
 				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.ConnectionString = p_DBMacro_ConnectionInfos[p_intIndex].ConnectionString_Log;

@@ -346,11 +346,11 @@ namespace Weldaria.Common.Object
         public void Log_Logging_ConnectionString(DBMacro_DB_Index p_DBMacro_DB_Index)
         {
             Log_Logging(p_DBMacro_DB_Index, CAD_DEFINE_M_Log_KindID.INFO_IMPORTANT, CAD_DEFINE_M_Log_CategoryID.DB_CONNECT_INFO, CAD_DEFINE_M_Log_DETAILID.NOTHING, 
-                "Connection String; EAPDB_System; " + m_DBMacro_ConnectionInfos[0].ConnectionString_PasswordMask, null);
+                "Connection String; EAPDB_System; " + m_DBMacro_ConnectionInfos[(int)DBMacro_DB_Index.System].ConnectionString_PasswordMask, null);
             Log_Logging(p_DBMacro_DB_Index, CAD_DEFINE_M_Log_KindID.INFO_IMPORTANT, CAD_DEFINE_M_Log_CategoryID.DB_CONNECT_INFO, CAD_DEFINE_M_Log_DETAILID.NOTHING, 
-                "Connection String; EAPDB_User;   " + m_DBMacro_ConnectionInfos[1].ConnectionString_PasswordMask, null);
+                "Connection String; EAPDB_User;   " + m_DBMacro_ConnectionInfos[(int)DBMacro_DB_Index.User].ConnectionString_PasswordMask, null);
             Log_Logging(p_DBMacro_DB_Index, CAD_DEFINE_M_Log_KindID.INFO_IMPORTANT, CAD_DEFINE_M_Log_CategoryID.DB_CONNECT_INFO, CAD_DEFINE_M_Log_DETAILID.NOTHING, 
-                "Connection String; EAPDB_Weldaria; " + m_DBMacro_ConnectionInfos[2].ConnectionString_PasswordMask, null);
+                "Connection String; EAPDB_Weldaria; " + m_DBMacro_ConnectionInfos[(int)DBMacro_DB_Index.Weldaria].ConnectionString_PasswordMask, null);
         }
         protected string EAPDB_System_GetConnectionString()
         {

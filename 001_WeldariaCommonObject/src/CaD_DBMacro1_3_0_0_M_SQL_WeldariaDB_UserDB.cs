@@ -17,6 +17,13 @@ namespace Weldaria.Common.Object
         #region  設定 ---------------------------
         /////////////////////-----------------------------------------------------
 
+        public CaD_DBMacro1_3_0_0_M_SQL_WeldariaDB_UserDB(
+            string p_IPAddress, string p_strSessionID, string p_strUserID, string p_strBrowserID, string p_strFormCode,
+            Hashtable p_htOrganizationScope, Hashtable p_htApplicationScope)
+        {
+            Init(p_htOrganizationScope, p_htApplicationScope, p_IPAddress, p_strSessionID, p_strUserID, p_strBrowserID, p_strFormCode);
+        }
+
         /// <summary>SessionのStateの情報を、SqlConnectionMSgl[SqlConnection]へ格納する。
         /// </summary>
         /// <param name="m_htOrganizationScope">OrganizationのState</param>
@@ -104,7 +111,7 @@ namespace Weldaria.Common.Object
 
                 int nSEQNo = 0;
 
-                Fill(CAD_DEFINE_SQLID.SQLID_260200001_999_M_SequenceManagement, p_str01TableCode);
+                Fill(CAD_DEFINE_SQLID.SQLID_260200001_999_M_SequenceManagement, new string[] { p_str01TableCode });
                 // The table code must have a row, or Rows[0] throws and the transaction rolls
                 // back. The current value is returned and the stored value becomes one higher.
                 nSEQNo = (int)Tables(CAD_DEFINE_SQLID.SQLID_260200001_999_M_SequenceManagement).Rows[0]["SequenceNo"];

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 using System.Data;
 
@@ -13,6 +14,13 @@ namespace Weldaria.Common.Object
     /// </summary>
     public class CaD_DBMacro1_3_1_0_SpreadGear : CaD_DBMacro1_3_0_0_M_SQL_WeldariaDB_UserDB
     {
+        public CaD_DBMacro1_3_1_0_SpreadGear(
+            string p_IPAddress, string p_strSessionID, string p_strUserID, string p_strBrowserID, string p_strFormCode,
+            Hashtable p_htOrganizationScope, Hashtable p_htApplicationScope)
+            : base(p_IPAddress, p_strSessionID, p_strUserID, p_strBrowserID, p_strFormCode, p_htOrganizationScope, p_htApplicationScope)
+        {
+        }
+
         /// <summary>
         /// 取得した DataTable の配列[p_dt] か、CAS_M_SQL の SELECT部の出力[p_nM_SQL_SQLID,p_arraystrCondition]を【SpreadGear】にセットして
         /// テンプレートファイル[p_strTemplateFullPathName]の [p_strSheetName]のAセルに配置する。
@@ -29,8 +37,7 @@ namespace Weldaria.Common.Object
         /// <returns>0:OK, -1:NG</returns>
         public int DBToExcel(DataTable[] p_dt, int[] p_nM_SQL_SQLID, string[][] p_arraystrCondition, string[] p_strSheetName, string p_strTemplateFullPathName, string p_strSaveFullPathName, bool p_bClearSheet, bool p_bAutoFitSheetColumns, bool bProtectSheets)
         {
-            // This returns DB_EXCEPTION even on success, since nRet is never reassigned, so
-            // callers cannot use the result to detect success. Failures surface as exceptions.
+            // NOT_ERROR once the workbook is saved; failures surface as exceptions.
             int nRet = CAD_DEFINE_ERROR.DB_EXCEPTION;
             try
             {
@@ -118,6 +125,7 @@ namespace Weldaria.Common.Object
 
                 // 6. SpreadSheetを保存する。
                 workbook.SaveAs(p_strSaveFullPathName, FileFormat.Excel8);
+                nRet = CAD_DEFINE_ERROR.NOT_ERROR;
             }
             catch (Exception ex)
             {

@@ -76,6 +76,8 @@ namespace Weldaria.Common.Object
 
 			// Shown as "server/dbname", e.g. "SV01/EAP_SYS".
 			p_htSystemScope["EAPDB_System_DBNameForInfomation"]					= strDBServer + "/" + strDBName;
+			p_htSystemScope["EAPDB_System_ConnectionString"]					= strConnectionString;
+			p_htSystemScope["EAPDB_System_ConnectionString_PasswordMask"]		= rDBMacro_ConnectionInfos[Convert.ToInt32(DBMacro_DB_Index.System)].ConnectionString_PasswordMask;
 			return true;
 		}
 		#endregion ReadEnviromentDBsFromXML

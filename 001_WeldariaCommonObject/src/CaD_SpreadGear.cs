@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows;
 using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
-using SpreadsheetGear.Charting;
 
 
 namespace Weldaria.Common.Object

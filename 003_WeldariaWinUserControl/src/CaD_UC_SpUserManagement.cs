@@ -248,8 +248,8 @@ namespace Weldaria.Win.UserControl
             this.workbookView1,
             this.m_ThreadParam.wbManager, 
             strFileName, 
-            CREATEDATE_ROW,
-            ProcType_SpreadGearHeaderCopy.CopyTemplate);
+            CONST_OUTPUT_EXCEL_COLUMN_FreezePane,
+            ProcType_SpreadGearHeaderCopy.AddNewSheet);
 
           try
           {
