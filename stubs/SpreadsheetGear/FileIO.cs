@@ -1,6 +1,6 @@
 // Stand-in for SpreadsheetGear (commercial): reads and writes workbook files through NPOI
 // (.xls by HSSF, .xlsx by XSSF). Kept: values, number formats, column widths, defined names,
-// frozen panes, sheet protection set by Protect, the active sheet.
+// frozen panes, sheet protection set by Protect, the active sheet. Workbook-scope names only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +53,7 @@ namespace SpreadsheetGear
             for (int i = 0; i < wb.NumberOfNames; i++)
             {
                 IName n = wb.GetNameAt(i);
-                if (!n.IsFunctionName && !string.IsNullOrEmpty(n.RefersToFormula)) book.NameMap[n.NameName] = n.RefersToFormula;
+                if (n.SheetIndex < 0 && !n.IsFunctionName && !string.IsNullOrEmpty(n.RefersToFormula)) book.NameMap[n.NameName] = n.RefersToFormula;
             }
             if (book.Sheets.Count == 0) book.AddSheet(null);
             book.ActiveSheet = book.Sheets[Math.Min(Math.Max(wb.ActiveSheetIndex, 0), book.Sheets.Count - 1)];
