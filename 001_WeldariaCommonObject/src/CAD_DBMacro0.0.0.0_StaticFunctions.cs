@@ -151,7 +151,7 @@ namespace Weldaria.Common.Object {
 					p_dbMacro_State.DBMacro_State_TransactionMode = TransactionMode.Nothing;
 					p_dbMacro_State.DBMacro_State_sqlTransaction = null;
 				} else {
-					if ( TransactionMode.Nothing == p_TransactionMode ) {
+					if ( TransactionMode.Nothing == p_dbMacro_State.DBMacro_State_TransactionMode ) {
 						string strErr = "";
 						if ( Static_Commit_RollBackTran_Sub_Type.Comiit == p_type ) {
 							strErr = "Error; Commit_RollBack_Sub; Type=Commit; トランザクションが開始されていません。TransactionMode" + p_TransactionMode.ToString();
@@ -257,8 +257,8 @@ namespace Weldaria.Common.Object {
 				objDataAdapter.SelectCommand.CommandTimeout = p_dbMacro_State.DBMacro_State_nCommandTimeOut;
 
 				// SQL置換
-				if ( p_dbMacro_State.nSQLNo == CAD_DEFINE_SQLID.SQLID_NOTHING_USER_DIRECT_INPUT_SQLSTRING ) {
-					// Do Nothing
+				if ( p_dbMacro_State.nSQLNo == CAD_DEFINE_SQLID.SQLID_NOTHING_USER_DIRECT_INPUT_SQLSTRING || p_FillType == FillType.StoredProcedure ) {
+					// Do Nothing（ストアドプロシージャの条件はパラメータの値）
 				} else {
 					// "?"を置換する
 					if ( p_FillType == FillType.Schema ) {
@@ -407,7 +407,7 @@ namespace Weldaria.Common.Object {
 			p_SqlParameter.Direction = ParameterDirection.ReturnValue;
 
 			SqlParameter objSqlParameter = null;
-			for ( int i = 0; i < p_arraystrParam.Length; i++ ) {
+			for ( int i = 0; p_arraystrParam != null && i < p_arraystrParam.Length; i++ ) {
 
 				objSqlParameter = p_cmdSQL.Parameters.Add( p_arraystrParam[i], p_arraydbtypeParam[i] );
 
@@ -550,7 +550,7 @@ namespace Weldaria.Common.Object {
 				if ( arraystrErrors != null ) {
 
 					// 更新途中NGによるエラー
-					if ( arraystrErrors[0][0].ToString().Contains( "同時実行違反" ) ||
+					if ( arraystrErrors[0][0].ToString().Contains( "同時実行違反" ) || arraystrErrors[0][0].ToString().Contains( "Concurrency violation" ) ||
 						( arraystrErrors[0][0].ToString().Contains( "制約" ) && arraystrErrors[0][0].ToString().Contains( "違反" ) ) ) {
 						strErrorMsg = "他のユーザが変更しているデータがあります。再検索してください。";
 					} else {
@@ -613,8 +613,8 @@ namespace Weldaria.Common.Object {
 
 				SqlParameter objSqlParameter = null;
 
-				if ( p_dbMacro_State.nSQLNo == CAD_DEFINE_SQLID.SQLID_NOTHING_USER_DIRECT_INPUT_SQLSTRING ) {
-					// Do Nothing
+				if ( p_dbMacro_State.nSQLNo == CAD_DEFINE_SQLID.SQLID_NOTHING_USER_DIRECT_INPUT_SQLSTRING || p_ExcecuteType == ExcecuteType.StoredProcedure ) {
+					// Do Nothing（ストアドプロシージャの条件はパラメータの値）
 				} else {
 					// "?"を置換する
 					Static_ReplaceQuestion( ref p_dbMacro_State.strSQL, p_strConditions );
