@@ -151,7 +151,7 @@ namespace Weldaria.Common.Object {
 					p_dbMacro_State.DBMacro_State_TransactionMode = TransactionMode.Nothing;
 					p_dbMacro_State.DBMacro_State_sqlTransaction = null;
 				} else {
-					if ( TransactionMode.Nothing == p_dbMacro_State.DBMacro_State_TransactionMode ) {
+					if ( TransactionMode.Nothing == p_dbMacro_State.DBMacro_State_TransactionMode && TransactionMode.Manual == p_TransactionMode ) {
 						string strErr = "";
 						if ( Static_Commit_RollBackTran_Sub_Type.Comiit == p_type ) {
 							strErr = "Error; Commit_RollBack_Sub; Type=Commit; トランザクションが開始されていません。TransactionMode" + p_TransactionMode.ToString();
