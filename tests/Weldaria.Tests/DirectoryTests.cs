@@ -96,6 +96,7 @@ namespace Weldaria.Tests
             public readonly List<string> Messages = new List<string>();
             readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             readonly SynchronizationContext old = SynchronizationContext.Current;
+            readonly Queue queue = new Queue();
             readonly string template = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "UserManagementDesiner.xlsx");
 
             public Host()
@@ -104,7 +105,8 @@ namespace Weldaria.Tests
                 Uc.NTPassword = "Admin#123";
                 Form.Controls.Add(Uc);
                 Form.Show();
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SynchronizationContext.SetSynchronizationContext(queue);
                 timer.Tick += (s, e) =>
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList())
@@ -130,6 +132,7 @@ namespace Weldaria.Tests
                 while (!(Messages.Skip(seen).Any(m => m.Contains(expected)) && Find<Button>(button).Enabled))
                 {
                     Assert.True(DateTime.Now < end, "no '" + expected + "' after " + button + ": " + string.Join(" | ", Messages.Skip(seen)));
+                    queue.Run();
                     Application.DoEvents();
                     Thread.Sleep(10);
                 }
@@ -140,8 +143,18 @@ namespace Weldaria.Tests
                 timer.Dispose();
                 Form.Dispose();
                 SynchronizationContext.SetSynchronizationContext(old);
+                WindowsFormsSynchronizationContext.AutoInstall = true;
                 File.Delete(template);
             }
+        }
+
+        /// <summary>Runs the worker's progress and completion on the test thread, whichever thread xunit gives
+        /// the test (Mono's WinForms context posts to the thread that first made it).</summary>
+        sealed class Queue : SynchronizationContext
+        {
+            readonly System.Collections.Concurrent.ConcurrentQueue<Action> actions = new System.Collections.Concurrent.ConcurrentQueue<Action>();
+            public override void Post(SendOrPostCallback d, object state) { actions.Enqueue(() => d(state)); }
+            public void Run() { Action a; while (actions.TryDequeue(out a)) a(); }
         }
 
         static int Row(IWorksheet ws, string account)
