@@ -73,7 +73,7 @@ namespace SpreadsheetGear
                     else if (x.Value is bool) c.SetCellValue((bool)x.Value);
                     else if (x.Value is DateTime) c.SetCellValue((DateTime)x.Value);
                     else c.SetCellValue((double)x.Value);
-                    string f = x.Format ?? (x.Value is DateTime ? "yyyy/m/d h:mm" : null);
+                    string f = x.Format ?? (x.Value is DateTime ? Cell.DateFormat : null);
                     if (f == null) continue;
                     ICellStyle st;
                     if (!styles.TryGetValue(f, out st))

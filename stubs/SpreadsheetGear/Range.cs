@@ -36,6 +36,7 @@ namespace SpreadsheetGear
         internal int Row, Col;
         internal object Value;     // string, double, bool or DateTime
         internal string Format;    // number format; null is General
+        internal const string DateFormat = "yyyy/m/d h:mm";   // a date that has no number format of its own
 
         static readonly DataFormatter Formatter = new DataFormatter(CultureInfo.InvariantCulture);
 
@@ -56,7 +57,7 @@ namespace SpreadsheetGear
             if (c.Value is bool) return (bool)c.Value ? "TRUE" : "FALSE";
             bool date = c.Value is DateTime;
             double d = date ? DateUtil.GetExcelDate((DateTime)c.Value) : (double)c.Value;
-            lock (Formatter) return Formatter.FormatRawCellContents(d, -1, c.Format ?? (date ? "yyyy/m/d h:mm" : "General"));
+            lock (Formatter) return Formatter.FormatRawCellContents(d, -1, c.Format ?? (date ? DateFormat : "General"));
         }
     }
 
