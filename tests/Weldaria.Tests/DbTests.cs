@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -11,6 +10,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using Weldaria.Common.Object;
 using Xunit;
+using static Weldaria.Tests.TestPaths;
 
 namespace Weldaria.Tests
 {
@@ -19,7 +19,6 @@ namespace Weldaria.Tests
     /// (table codes made from a fresh Guid); log rows are told apart by the test's own session ID.</summary>
     public class DbTests : IDisposable
     {
-        static readonly string AppPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
         const int SEQ = 260200001, ROWS = 260200002, CACHED = 260200003, SET_SEQ = 260200004, TOUCH_ALL = 260200005, SP = 260200006;
         const string ConcurrencyMessage = "他のユーザが変更しているデータがあります。再検索してください。";
         static bool serverChecked;
@@ -46,8 +45,7 @@ namespace Weldaria.Tests
         static void StartServerUnlessUp()
         {
             try { using (new TcpClient("127.0.0.1", 14330)) return; } catch (SocketException) { }
-            using (Process p = Process.Start(new ProcessStartInfo("bash", Path.GetFullPath(AppPath + "../../../../../stubs/SqlServer/start.sh")) { UseShellExecute = false }))
-                Assert.True(p.WaitForExit(300000) && p.ExitCode == 0, "stubs/SqlServer/start.sh failed");
+            RunStub("SqlServer/start.sh", 300000);
         }
 
         CaD_DBMacro1_2_0_0_Login_EnviromentXML_SystemDB NewLogin()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.DirectoryServices;
 using System.IO;
 using System.Linq;
@@ -18,12 +17,7 @@ namespace Weldaria.Tests
     /// <summary>Restarts the slapd of stubs/ldap once for the class, so every run starts from users.ldif.</summary>
     public class LdapRestart
     {
-        public LdapRestart()
-        {
-            string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/ldap/start.sh"));
-            using (Process p = Process.Start(new ProcessStartInfo("bash", script) { UseShellExecute = false }))
-                Assert.True(p.WaitForExit(60000) && p.ExitCode == 0, "stubs/ldap/start.sh failed");
-        }
+        public LdapRestart() { TestPaths.RunStub("ldap/start.sh", 60000); }
     }
 
     // Jobs 17 (CaD_DirectoryManager) and 27 (CaD_UC_SpUserManagement) against the slapd stand-in.

@@ -3,14 +3,13 @@ using System.Collections;
 using System.IO;
 using Weldaria.Common.Object;
 using Xunit;
+using static Weldaria.Tests.TestPaths;
 
 namespace Weldaria.Tests
 {
     /// <summary>Jobs 1, 2 and 4: start-up settings, the text log and the system DB connection info.</summary>
     public class SettingsTests : IDisposable
     {
-        static readonly string AppPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
-
         public SettingsTests() { Environment.CurrentDirectory = AppPath; }
 
         public void Dispose()
