@@ -3,6 +3,9 @@
 // Paths: "LDAP://host:port/DN", "LDAP://DN" and "LDAP://RootDSE"; a serverless path goes to the server
 // in the WELDARIA_LDAP_SERVER setting (default 127.0.0.1:3890). A user name that is not a DN is looked
 // up by sAMAccountName (also DOMAIN\user and user@domain).
+// A connection is never disconnected, neither by Dispose nor by its finalizer: Novell's Disconnect aborts
+// its reader thread, and Mono 6.8 at times crashes on that abort or throws from Disconnect. Connections
+// end with the process (their readers are background threads).
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -78,11 +81,7 @@ namespace System.DirectoryServices
             return null;
         }
 
-        public void Dispose()
-        {
-            if (conn != null) conn.Disconnect();
-            conn = null;
-        }
+        public void Dispose() { conn = null; }
 
         internal string Dn
         {
@@ -105,19 +104,12 @@ namespace System.DirectoryServices
             if (string.IsNullOrEmpty(s)) s = "127.0.0.1:3890";
             int colon = s.LastIndexOf(':');
             LdapConnection c = new LdapConnection();
-            try
+            GC.SuppressFinalize(c);
+            c.Connect(colon < 0 ? s : s.Substring(0, colon), colon < 0 ? 389 : int.Parse(s.Substring(colon + 1)));
+            if (!string.IsNullOrEmpty(user))
             {
-                c.Connect(colon < 0 ? s : s.Substring(0, colon), colon < 0 ? 389 : int.Parse(s.Substring(colon + 1)));
-                if (!string.IsNullOrEmpty(user))
-                {
-                    if (string.IsNullOrEmpty(password)) throw new UnauthorizedAccessException("The user name or password is incorrect.");
-                    c.Bind(LdapConnection.Ldap_V3, user.IndexOf('=') >= 0 ? user : FindAccount(c, user), password);
-                }
-            }
-            catch
-            {
-                if (c.Connected) c.Disconnect();
-                throw;
+                if (string.IsNullOrEmpty(password)) throw new UnauthorizedAccessException("The user name or password is incorrect.");
+                c.Bind(LdapConnection.Ldap_V3, user.IndexOf('=') >= 0 ? user : FindAccount(c, user), password);
             }
             return conn = c;
         }
