@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 
 namespace Weldaria.Common.Object {
 	/// <summary>
@@ -264,7 +265,7 @@ namespace Weldaria.Common.Object {
 					if ( p_FillType == FillType.Schema ) {
 						p_dbMacro_State.strSQL = p_dbMacro_State.strSQL.Replace( "?", "0" );
 					} else {
-						Static_ReplaceQuestion( ref p_dbMacro_State.strSQL, p_strConditions );
+						Static_ReplaceQuestion( ref p_dbMacro_State.strSQL, p_strConditions, objDataAdapter.SelectCommand );
 					}
 				}
 
@@ -333,23 +334,30 @@ namespace Weldaria.Common.Object {
 
 				p_DBMacroStates[p_intIndex].DBMacro_State_DBMacro_DB_Index = p_DBMacro_DB_Index;
 
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection = new SqlConnection();
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.ConnectionString = p_DBMacro_ConnectionInfos[p_intIndex].ConnectionString;
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.Open();
+				try {
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection = new SqlConnection();
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.ConnectionString = p_DBMacro_ConnectionInfos[p_intIndex].ConnectionString;
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.Open();
 
-				p_DBMacroStates[p_intIndex].DBMacro_State_DataSet = new DataSet();
-				p_DBMacroStates[p_intIndex].DBMacro_State_DataAdapters = new CaD_DataAdapters(); ;
-				p_DBMacroStates[p_intIndex].DBMacro_State_sqlTransaction = null;
-				p_DBMacroStates[p_intIndex].DBMacro_State_TransactionMode = TransactionMode.Nothing;
-				p_DBMacroStates[p_intIndex].DBMacro_State_nCommandTimeOut = p_DBMacro_ConnectionInfos[p_intIndex].nCommandTimeOut;
-				p_DBMacroStates[p_intIndex].nLogKind_Level = p_DBMacro_ConnectionInfos[p_intIndex].nLogKind_Level;
+					p_DBMacroStates[p_intIndex].DBMacro_State_DataSet = new DataSet();
+					p_DBMacroStates[p_intIndex].DBMacro_State_DataAdapters = new CaD_DataAdapters(); ;
+					p_DBMacroStates[p_intIndex].DBMacro_State_sqlTransaction = null;
+					p_DBMacroStates[p_intIndex].DBMacro_State_TransactionMode = TransactionMode.Nothing;
+					p_DBMacroStates[p_intIndex].DBMacro_State_nCommandTimeOut = p_DBMacro_ConnectionInfos[p_intIndex].nCommandTimeOut;
+					p_DBMacroStates[p_intIndex].nLogKind_Level = p_DBMacro_ConnectionInfos[p_intIndex].nLogKind_Level;
 
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log = new SqlConnection();
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.ConnectionString = p_DBMacro_ConnectionInfos[p_intIndex].ConnectionString_Log;
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.Open();
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log = p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.CreateCommand();
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log.CommandType = CommandType.Text;
-				p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log.CommandTimeout = p_DBMacro_ConnectionInfos[p_intIndex].nCommandTimeOut;
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log = new SqlConnection();
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.ConnectionString = p_DBMacro_ConnectionInfos[p_intIndex].ConnectionString_Log;
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.Open();
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log = p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.CreateCommand();
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log.CommandType = CommandType.Text;
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log.CommandTimeout = p_DBMacro_ConnectionInfos[p_intIndex].nCommandTimeOut;
+				} catch {
+					// 開けなかったら、開いた接続を閉じて状態を残さない（次の呼び出しで初期化し直す）
+					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.Close();
+					p_DBMacroStates[p_intIndex] = null;
+					throw;
+				}
 			}
 			return blnResult;
 		}
@@ -371,9 +379,10 @@ namespace Weldaria.Common.Object {
 		#region DB操作
 
 		/// <summary>
-		/// "?"を 条件にセットされている文字列 で置換する
+		/// "?"を 条件にセットされている文字列 を値とするパラメータ(@p0, @p1…)で置換する
+		/// 文字列リテラル('…?…')の中の "?" は、そのリテラル全体を１つのパラメータにする
 		/// </summary>
-		private static void Static_ReplaceQuestion( ref string p_strSQL, string[] p_arraystrCondition ) {
+		private static void Static_ReplaceQuestion( ref string p_strSQL, string[] p_arraystrCondition, SqlCommand p_cmdSQL ) {
 			if ( p_arraystrCondition != null ) {
 				int index = 0;
 				int intArrayIndex = 0;
@@ -385,8 +394,28 @@ namespace Weldaria.Common.Object {
 
 						throw Ex;
 					}
-					p_strSQL = p_strSQL.Substring( 0, index ) + p_arraystrCondition[intArrayIndex] + p_strSQL.Substring( index + 1 );
+					int nStart = index, nLength = 1;
+					string strValue = p_arraystrCondition[intArrayIndex];
 					intArrayIndex++;
+					foreach ( Match objLiteral in Regex.Matches( p_strSQL, "'(?:[^']|'')*'" ) ) {
+						if ( objLiteral.Index < index && index < objLiteral.Index + objLiteral.Length ) {
+							nStart = objLiteral.Index;
+							nLength = objLiteral.Length;
+							// リテラルの中の "?" を順に条件で置き換えたものが値（残りの "?" はそのまま）
+							string[] arraystrPart = objLiteral.Value.Substring( 1, objLiteral.Length - 2 ).Replace( "''", "'" ).Split( '?' );
+							strValue = arraystrPart[0] + strValue;
+							for ( int i = 1; i < arraystrPart.Length; i++ ) {
+								if ( i > 1 ) {
+									strValue += intArrayIndex < p_arraystrCondition.Length ? p_arraystrCondition[intArrayIndex++] : "?";
+								}
+								strValue += arraystrPart[i];
+							}
+						}
+					}
+					string strParamName = "@p" + p_cmdSQL.Parameters.Count;
+					p_cmdSQL.Parameters.AddWithValue( strParamName, strValue );
+					p_strSQL = p_strSQL.Substring( 0, nStart ) + strParamName + p_strSQL.Substring( nStart + nLength );
+					index = nStart + strParamName.Length;
 				}
 			}
 		}
@@ -508,7 +537,8 @@ namespace Weldaria.Common.Object {
 					sqlDataAdapter.DeleteCommand = sqlCommandBuilder.GetDeleteCommand();
 					sqlDataAdapter.DeleteCommand.Transaction = p_dbMacro_State.DBMacro_State_sqlTransaction;
 
-					// SQLの戻り値を確認
+					// SQLの戻り値を確認（アダプタは使い回すので、前回の登録を外してから登録する）
+					sqlDataAdapter.RowUpdated -= new SqlRowUpdatedEventHandler( Static_OnRowUpdated );
 					sqlDataAdapter.RowUpdated += new SqlRowUpdatedEventHandler( Static_OnRowUpdated );
 
 					// 更新
@@ -617,7 +647,7 @@ namespace Weldaria.Common.Object {
 					// Do Nothing（ストアドプロシージャの条件はパラメータの値）
 				} else {
 					// "?"を置換する
-					Static_ReplaceQuestion( ref p_dbMacro_State.strSQL, p_strConditions );
+					Static_ReplaceQuestion( ref p_dbMacro_State.strSQL, p_strConditions, sqlCommand );
 				}
 
 				if ( p_ExcecuteType == ExcecuteType.StoredProcedure ) {

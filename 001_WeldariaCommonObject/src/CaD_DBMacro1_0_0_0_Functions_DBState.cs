@@ -84,14 +84,20 @@ namespace Weldaria.Common.Object
                         if (bIsRowRock)
                         {
                             string p1 = strSQL.ToLower();
+                            // FROM とテーブル名の区切りは空白・タブ・改行のどれでもよく、テーブル名がSQLの最後でもよい
+                            char[] a_WhiteSpace = { ' ', '\t', '\r', '\n' };
                             int n = p1.IndexOf("from", CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO);
-                            n = p1.IndexOf(" ", n);
+                            n = p1.IndexOfAny(a_WhiteSpace, n);
                             //
                             do
                             {
                                 n++;
-                            } while (n < p1.Length && p1.Substring(n, 1) == " ");
-                            n = p1.IndexOf(" ", n);
+                            } while (n < p1.Length && char.IsWhiteSpace(p1, n));
+                            n = p1.IndexOfAny(a_WhiteSpace, n);
+                            if (n < 0)
+                            {
+                                n = p1.Length;
+                            }
                             //
                             string p2 = strSQL.Substring(CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO, n);
                             p2 = p2 + " with (XLOCK,ROWLOCK) ";
@@ -143,21 +149,33 @@ namespace Weldaria.Common.Object
         private static Hashtable Static_m_ht_CacheTable = null;
         protected DataTable GetCAD_MSQL()
         {
-            if (null == Static_m_dt_CAD_M_SQL)
+            // キャッシュまで揃ってから公開する（揃うまでは他のスレッドはLockで待つ）
+            if (null == Static_m_ht_CacheTable)
             {
                 lock (Static_LockObject_m_dt_CAD_M_SQL)
                 {
+                    // キャッシュを読む Fill は同じスレッドからここへ戻るので、CAD_M_SQL は先にセットする
                     if (null == Static_m_dt_CAD_M_SQL)
                     {
-                        string strSQL = "SELECT SEQNo, SQL, DB, IsCache, IsRowRock FROM CAD_M_SQL WHERE DeleteFlg = 'False'";
-                        Static_m_dt_CAD_M_SQL = Fill(DBMacro_DB_Index.Weldaria, strSQL, "DT_CAD_M_SQL");
-                        Static_m_ht_CacheTable = new Hashtable();
-                        DataRow[] a_DataRow = Static_m_dt_CAD_M_SQL.Select("IsCache='True'");
-                        for (int i = 0; i < a_DataRow.Length; i++)
+                        try
                         {
-                            int p_nM_SQL_SQLID = Convert.ToInt32(a_DataRow[i]["SEQNo"]);
-                            Log_Logging(DBMacro_DB_Index.User, CAD_DEFINE_M_Log_KindID.INFO_IMPORTANT, CAD_DEFINE_M_Log_CategoryID.DB_SQL_Fill_CACHE, CAD_DEFINE_M_Log_DETAILID.NOTHING, p_nM_SQL_SQLID.ToString(), null);
-                            Static_m_ht_CacheTable.Add(p_nM_SQL_SQLID, Fill(p_nM_SQL_SQLID));
+                            string strSQL = "SELECT SEQNo, SQL, DB, IsCache, IsRowRock FROM CAD_M_SQL WHERE DeleteFlg = 'False'";
+                            Static_m_dt_CAD_M_SQL = Fill(DBMacro_DB_Index.Weldaria, strSQL, "DT_CAD_M_SQL");
+                            Hashtable htCacheTable = new Hashtable();
+                            DataRow[] a_DataRow = Static_m_dt_CAD_M_SQL.Select("IsCache='True'");
+                            for (int i = 0; i < a_DataRow.Length; i++)
+                            {
+                                int p_nM_SQL_SQLID = Convert.ToInt32(a_DataRow[i]["SEQNo"]);
+                                Log_Logging(DBMacro_DB_Index.User, CAD_DEFINE_M_Log_KindID.INFO_IMPORTANT, CAD_DEFINE_M_Log_CategoryID.DB_SQL_Fill_CACHE, CAD_DEFINE_M_Log_DETAILID.NOTHING, p_nM_SQL_SQLID.ToString(), null);
+                                htCacheTable.Add(p_nM_SQL_SQLID, Fill(p_nM_SQL_SQLID));
+                            }
+                            Static_m_ht_CacheTable = htCacheTable;
+                        }
+                        catch
+                        {
+                            // 読み込みに失敗したら、次の呼び出しで最初から読み直す
+                            Static_m_dt_CAD_M_SQL = null;
+                            throw;
                         }
                     }
                 }
@@ -203,6 +221,8 @@ namespace Weldaria.Common.Object
         /// </summary>
         public DataTable Fill_Cache(int p_nM_SQL_SQLID)
         {
+            // キャッシュは CAD_M_SQL を最初に読むときに作られる
+            GetCAD_MSQL();
             return (DataTable)Static_m_ht_CacheTable[p_nM_SQL_SQLID];
         }
         public void Fill_Schema(int p_nM_SQL_SQLID)

@@ -62,6 +62,8 @@ namespace Weldaria.Common.Object
 
             //後始末
             csEncrypt.Close();
+            encryptor.Dispose();
+            rc2.Clear();
 
             //暗号化されたデータを取得
             byte[] encrypted = msEncrypt.ToArray();
@@ -114,7 +116,18 @@ namespace Weldaria.Common.Object
             StreamReader sDecrypt = new StreamReader(csDecrypt, System.Text.Encoding.UTF8);
 
             //復号化されたデータを取得
-            string strDecodeData = sDecrypt.ReadToEnd();
+            string strDecodeData;
+            try
+            {
+                strDecodeData = sDecrypt.ReadToEnd();
+            }
+            finally
+            {
+                //後始末（復号化に失敗したときも）
+                sDecrypt.Close();
+                decryptor.Dispose();
+                rc2.Clear();
+            }
 
             // The result is read as UTF-8 to match the encoding used when encrypting. Input that
             // is not valid Base64 throws earlier, at FromBase64String.

@@ -35,18 +35,31 @@ namespace Weldaria.Common.Object
 			// Without a resolver, external DTDs and entities are not fetched.
 			rXmlTextReader.XmlResolver	= null;
 
-			while (rXmlTextReader.Read())
+			try
 			{
-				if (rXmlTextReader.NodeType == XmlNodeType.Element) 
+				while (rXmlTextReader.Read())
 				{
-					// Keys are local names, so a repeated element name overwrites earlier values
-					// and the last one wins; elements with child elements give only their leading
-					// text.
-					htXMLElement[rXmlTextReader.LocalName]	= rXmlTextReader.ReadString();
+					// ReadString stops on the first child's start tag; the next Read would skip that
+					// child, so it is read here too.
+					while (rXmlTextReader.NodeType == XmlNodeType.Element) 
+					{
+						// Keys are local names, so a repeated element name overwrites earlier values
+						// and the last one wins; elements with child elements give only their leading
+						// text.
+						bool	bEmptyElement	= rXmlTextReader.IsEmptyElement;
+						htXMLElement[rXmlTextReader.LocalName]	= rXmlTextReader.ReadString();
+						if (bEmptyElement)
+						{
+							// ReadString stays on an empty element
+							break;
+						}
+					}
 				}
 			}
-
-			rXmlTextReader.Close();
+			finally
+			{
+				rXmlTextReader.Close();
+			}
 			#endregion 「<XMLエレメント名>設定</XMLエレメント名>」のように 厳格な書式で、XMLの定義電文を設定
 		}
 		#endregion Static_ReadXMLFile

@@ -199,8 +199,12 @@ sealed class Session {
 			}
 			if ( r.More ) r.P++;
 			bool ok = true; int status = 0;
-			if ( procId == 10 || "sp_executesql".Equals( name, StringComparison.OrdinalIgnoreCase ) )
+			// SET options inside sp_executesql hold for that call only, as in SQL Server.
+			if ( procId == 10 || "sp_executesql".Equals( name, StringComparison.OrdinalIgnoreCase ) ) {
+				bool f = fmtOnly, b = browse;
 				ok = Batch( (string)ps[0].Value, ps.Skip( 2 ).ToList(), 0xFF );
+				fmtOnly = f; browse = b;
+			}
 			else if ( procId != 0 ) throw new Exception( "RPC procedure id " + procId + " is not supported by the SQL Server stand-in" );
 			else {
 				try { status = Procedure( name, ps ); }

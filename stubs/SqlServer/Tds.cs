@@ -68,7 +68,7 @@ sealed class TdsReader {
 			case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD: { // N/VARCHAR, N/CHAR, VARBINARY, BINARY
 				int m = U16(); bool bin = ty == 0xA5 || ty == 0xAD;
 				if ( !bin ) P += 5; // collation
-				t = bin ? NpgsqlDbType.Bytea : NpgsqlDbType.Text;
+				t = bin ? NpgsqlDbType.Bytea : NpgsqlDbType.Unknown; // text of no type: converted where it is used, as SQL Server does
 				byte[] d;
 				if ( m == 0xFFFF ) d = Plp(); else { len = U16(); d = len == 0xFFFF ? null : Bytes( len ); }
 				if ( d == null || bin ) return d;

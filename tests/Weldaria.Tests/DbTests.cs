@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading.Tasks;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -19,7 +20,7 @@ namespace Weldaria.Tests
     /// (table codes made from a fresh Guid); log rows are told apart by the test's own session ID.</summary>
     public class DbTests : IDisposable
     {
-        const int SEQ = 260200001, ROWS = 260200002, CACHED = 260200003, SET_SEQ = 260200004, TOUCH_ALL = 260200005, SP = 260200006;
+        const int SEQ = 260200001, ROWS = 260200002, CACHED = 260200003, SET_SEQ = 260200004, TOUCH_ALL = 260200005, SP = 260200006, SEQ_ALL = 260200007;
         const string ConcurrencyMessage = "他のユーザが変更しているデータがあります。再検索してください。";
         static bool serverChecked;
 
@@ -74,12 +75,12 @@ namespace Weldaria.Tests
 
         static DataTable Seq(CaD_DBMacro1_0_0_0_Functions_DBState m, DBMacro_DB_Index db, string code)
         {
-            return m.Fill(db, "SELECT * FROM M_SequenceManagement WHERE TableCode = '" + code + "' ORDER BY SequenceNo", "DT_CHECK_" + db);
+            return m.Fill(db, "SELECT * FROM M_SequenceManagement WHERE TableCode = '" + code.Replace("'", "''") + "' ORDER BY SequenceNo", "DT_CHECK_" + db);
         }
 
         static void InsertSeq(CaD_DBMacro1_0_0_0_Functions_DBState m, string code, int n)
         {
-            Assert.Equal(1, m.Execute(DBMacro_DB_Index.User, "INSERT INTO M_SequenceManagement (TableCode, SequenceNo, DeleteFlg) VALUES ('" + code + "', " + n + ", 'false')"));
+            Assert.Equal(1, m.Execute(DBMacro_DB_Index.User, "INSERT INTO M_SequenceManagement (TableCode, SequenceNo, DeleteFlg) VALUES ('" + code.Replace("'", "''") + "', " + n + ", 'false')"));
         }
 
         DataTable LogRows(CaD_DBMacro1_0_0_0_Functions_DBState m, DBMacro_DB_Index db, string like)
@@ -191,7 +192,7 @@ namespace Weldaria.Tests
         public void SqlByIdWithConditionsSchemaAndCache()
         {
             CaD_DBMacro1_3_0_0_M_SQL_WeldariaDB_UserDB m = Macro();
-            string code = NewCode("E");
+            string code = NewCode("E'");   // the conditions are values: an apostrophe stays data
             InsertSeq(m, code, 1);
 
             // The schema comes with its key (the command builder of Update needs it) and no rows.
@@ -211,15 +212,18 @@ namespace Weldaria.Tests
             Assert.Equal("system", Seq(m, DBMacro_DB_Index.User, code).Rows[0]["UpdateUser"]);
 
             // Rows marked IsCache are read once, when CAD_M_SQL is first read; others are not cached.
+            // Fill_Cache may be the process's first call: the statics are cleared as at a start.
+            foreach (string name in new[] { "Static_m_ht_CacheTable", "Static_m_dt_CAD_M_SQL" })
+                typeof(CaD_DBMacro1_0_0_0_Functions_DBState).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             DataTable cache = m.Fill_Cache(CACHED);
             Assert.True(cache.Rows.Count >= 3);
             Assert.Equal(new[] { "TableCode", "SequenceNo" }, new[] { cache.Columns[0].ColumnName, cache.Columns[1].ColumnName });
             Assert.Null(m.Fill_Cache(ROWS));
-            Assert.Single(m.Fill(CACHED).Select("TableCode = '" + code + "'"));
+            Assert.Single(m.Fill(CACHED).Select("TableCode = '" + code.Replace("'", "''") + "'"));
 
             Assert.Contains("?の数と条件の数が一致していません", Assert.Throws<Exception>(() => m.Fill(ROWS, new[] { "a", "b" })).Message);
             Assert.Contains("CAD_M_SQL に1件以外がみつかりました", Assert.Throws<Exception>(() => m.Fill(999)).Message);
-            m.Execute(DBMacro_DB_Index.User, "DELETE FROM M_SequenceManagement WHERE TableCode = '" + code + "'");
+            m.Execute(DBMacro_DB_Index.User, "DELETE FROM M_SequenceManagement WHERE TableCode = '" + code.Replace("'", "''") + "'");
         }
 
         // Job 8: CAD_M_SQL rows marked IsRowRock select WITH (XLOCK,ROWLOCK): another writer waits for the transaction.
@@ -237,6 +241,7 @@ namespace Weldaria.Tests
             m.RollbackTran(DBMacro_DB_Index.User_Key);
             Assert.Same(write, await Task.WhenAny(write, Task.Delay(15000)));
             Assert.Equal(1, await write);
+            Assert.Single(m.Fill(SEQ_ALL).Select("TableCode = '" + code + "'"));   // the table name may end the SQL
             m.Execute(DBMacro_DB_Index.User, "DELETE FROM M_SequenceManagement WHERE TableCode = '" + code + "'");
         }
 
