@@ -282,18 +282,23 @@ namespace Weldaria.Win.UserControl
                   }
                   catch (Exception)
                   {
-                      MessageBox.Show(
-                          this.ParentForm,
-                          "ADの検索に失敗しました。" + Environment.NewLine +
-                          "対処方法" + Environment.NewLine +
-                          "①「実行ユーザ変更」",
-                          this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                      // 画面のスレッドで表示する（ここはバックグラウンドのスレッド）
+                      this.Invoke((MethodInvoker)delegate
+                      {
+                          MessageBox.Show(
+                              this.ParentForm,
+                              "ADの検索に失敗しました。" + Environment.NewLine +
+                              "対処方法" + Environment.NewLine +
+                              "①「実行ユーザ変更」",
+                              this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                      });
                       // If the search fails, nothing is listed and the method returns a count of
                       // 0.
                       return;
                   }
 
-                  // SearcherResultListの取得
+                  // SearcherResultListの取得（キャンセルや例外で抜けても破棄する）
+                  using (searchResults)
                   foreach (SearchResult searchResult in searchResults)
                   {
                           // SpreadSheet内でキャンセルボタン押下されていないかチェックする
@@ -384,8 +389,6 @@ namespace Weldaria.Win.UserControl
                           this.m_ThreadParam.wbManager.IDX_RowCount++;
                           this.m_ThreadParam.SpreadDisplayReflesh();
                   }
-
-                  searchResults.Dispose();
               }
           }
           catch (Exception ex)
@@ -509,12 +512,13 @@ namespace Weldaria.Win.UserControl
                           if (objpwdLastSet != null)
                           {
                               int nLastSet = int.Parse(objpwdLastSet.ToString());
-                              // Only 0 and 1 are written to pwdLastSet; any other number marks the
-                              // row NG. Text that is not an integer makes int.Parse throw, and the
-                              // catch below also marks the row NG.
+                              // Only 0 and 1 are accepted; any other number marks the row NG. The
+                              // directory takes 0 (change at next logon) or -1 (set to now), so 1 is
+                              // written as -1. Text that is not an integer makes int.Parse throw, and
+                              // the catch below also marks the row NG.
                               if ((nLastSet == 0 || nLastSet == 1))
                               {
-                                  DirEntry.Properties["pwdLastSet"].Value = nLastSet;
+                                  DirEntry.Properties["pwdLastSet"].Value = nLastSet == 1 ? -1 : nLastSet;
                               }
                               else
                               {
@@ -546,6 +550,7 @@ namespace Weldaria.Win.UserControl
                           bFlagOfError = true;
                           this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + 9, COLUMN_Infomation].Value += "; Error(CommitChanges)=失敗しました。" + ex.Message;
                       }
+                      DirEntry.Dispose();
 
                       // エラー判定
                       string strOkOrNg;

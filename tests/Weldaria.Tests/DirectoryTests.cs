@@ -223,7 +223,7 @@ namespace Weldaria.Tests
             using (CaD_DirectoryManager dm = new CaD_DirectoryManager(Users, "Administrator", "Admin#123"))
             {
                 dm.SetFilterUserAccountName("taro");
-                Assert.Equal("1", dm.FindOne().Properties["pwdlastset"][0]);
+                Assert.Equal("-1", dm.FindOne().Properties["pwdlastset"][0]);   // the sheet's 1 is the directory's -1
             }
         }
     }
