@@ -25,7 +25,7 @@ namespace Weldaria.Win.Class
                     sgwb.ActiveWorkbook.SaveAs(saveFileDialog.FileName, FileFormat.OpenXMLWorkbook);
                     MessageBox.Show(form, "[" + saveFileDialog.FileName + "]に保存しました。", form.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
-                saveFileDialog = null;
+                saveFileDialog.Dispose();
             }
             finally
             {

@@ -22,9 +22,16 @@ namespace Weldaria.Win.Class
             {
                 System.Xml.Serialization.XmlSerializer serial = new System.Xml.Serialization.XmlSerializer(typeof(SettingsAtExecutePath[]));
                 System.IO.FileStream fileStream = new System.IO.FileStream(XMLAtExecutablePathFullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                SettingsAtExecutePath[] settingsAtExecutePaths = (SettingsAtExecutePath[])serial.Deserialize(fileStream);
-                fileStream.Close();
-                return settingsAtExecutePaths;
+                try
+                {
+                    SettingsAtExecutePath[] settingsAtExecutePaths = (SettingsAtExecutePath[])serial.Deserialize(fileStream);
+                    return settingsAtExecutePaths;
+                }
+                finally
+                {
+                    //読めないﾌｧｲﾙでも閉じる
+                    fileStream.Close();
+                }
             }
             else
                 return null;
