@@ -1,5 +1,5 @@
 // Stand-in for SQL Server: the small T-SQL to PostgreSQL translation that the project's SQL and the
-// database files in 001_WeldariaCommonObject/Database need, and the split of a batch into statements.
+// database files in Weldaria.Common.Object/Database need, and the split of a batch into statements.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,11 +1,11 @@
 #!/bin/bash
 # Starts the stand-in for SQL Server: PostgreSQL (the local cluster, 127.0.0.1:5432), the login role
 # eapuser/eappass, and the TDS stand-in on 127.0.0.1:${WELDARIA_TDS_PORT:-14330}; then loads the databases
-# EAPDB_System, EAPDB_Weldaria_0000100 and EAPDB_User afresh from 001_WeldariaCommonObject/Database/*.sql.
+# EAPDB_System, EAPDB_Weldaria_0000100 and EAPDB_User afresh from Weldaria.Common.Object/Database/*.sql.
 # Idempotent: an earlier stand-in of ours is stopped first. "start.sh stop" only stops it. Needs root.
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
-DBDIR=$HERE/../../001_WeldariaCommonObject/Database
+DBDIR=$HERE/../../Weldaria.Common.Object/Database
 PORT=${WELDARIA_TDS_PORT:-14330}
 DATA=${WELDARIA_TDS_DATA:-/tmp/weldaria-sqlserver}
 mkdir -p "$DATA"
