@@ -326,36 +326,36 @@ namespace Weldaria.Common.Object {
 		/// <returns>成否</returns>
 		public static bool Static_InitDBMacro_State( DBMacro_DB_Index p_DBMacro_DB_Index, DBMacro_State[] p_DBMacroStates, DBMacro_ConnectionInfo[] p_DBMacro_ConnectionInfos ) {
 			bool blnResult = false;
-			int p_intIndex = (int)p_DBMacro_DB_Index;
+			int intIndex = (int)p_DBMacro_DB_Index;
 
-			if ( p_DBMacroStates[p_intIndex] == null ) {
+			if ( p_DBMacroStates[intIndex] == null ) {
 				blnResult = true;
-				p_DBMacroStates[p_intIndex] = new DBMacro_State();
+				p_DBMacroStates[intIndex] = new DBMacro_State();
 
-				p_DBMacroStates[p_intIndex].DBMacro_State_DBMacro_DB_Index = p_DBMacro_DB_Index;
+				p_DBMacroStates[intIndex].DBMacro_State_DBMacro_DB_Index = p_DBMacro_DB_Index;
 
 				try {
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection = new SqlConnection();
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.ConnectionString = p_DBMacro_ConnectionInfos[p_intIndex].ConnectionString;
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.Open();
+					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection = new SqlConnection();
+					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection.ConnectionString = p_DBMacro_ConnectionInfos[intIndex].ConnectionString;
+					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection.Open();
 
-					p_DBMacroStates[p_intIndex].DBMacro_State_DataSet = new DataSet();
-					p_DBMacroStates[p_intIndex].DBMacro_State_DataAdapters = new CaD_DataAdapters(); ;
-					p_DBMacroStates[p_intIndex].DBMacro_State_sqlTransaction = null;
-					p_DBMacroStates[p_intIndex].DBMacro_State_TransactionMode = TransactionMode.Nothing;
-					p_DBMacroStates[p_intIndex].DBMacro_State_nCommandTimeOut = p_DBMacro_ConnectionInfos[p_intIndex].nCommandTimeOut;
-					p_DBMacroStates[p_intIndex].nLogKind_Level = p_DBMacro_ConnectionInfos[p_intIndex].nLogKind_Level;
+					p_DBMacroStates[intIndex].DBMacro_State_DataSet = new DataSet();
+					p_DBMacroStates[intIndex].DBMacro_State_DataAdapters = new CaD_DataAdapters(); ;
+					p_DBMacroStates[intIndex].DBMacro_State_sqlTransaction = null;
+					p_DBMacroStates[intIndex].DBMacro_State_TransactionMode = TransactionMode.Nothing;
+					p_DBMacroStates[intIndex].DBMacro_State_nCommandTimeOut = p_DBMacro_ConnectionInfos[intIndex].nCommandTimeOut;
+					p_DBMacroStates[intIndex].nLogKind_Level = p_DBMacro_ConnectionInfos[intIndex].nLogKind_Level;
 
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log = new SqlConnection();
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.ConnectionString = p_DBMacro_ConnectionInfos[p_intIndex].ConnectionString_Log;
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.Open();
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log = p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection_Log.CreateCommand();
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log.CommandType = CommandType.Text;
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlCommand_Log.CommandTimeout = p_DBMacro_ConnectionInfos[p_intIndex].nCommandTimeOut;
+					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection_Log = new SqlConnection();
+					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection_Log.ConnectionString = p_DBMacro_ConnectionInfos[intIndex].ConnectionString_Log;
+					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection_Log.Open();
+					p_DBMacroStates[intIndex].DBMacro_State_SqlCommand_Log = p_DBMacroStates[intIndex].DBMacro_State_SqlConnection_Log.CreateCommand();
+					p_DBMacroStates[intIndex].DBMacro_State_SqlCommand_Log.CommandType = CommandType.Text;
+					p_DBMacroStates[intIndex].DBMacro_State_SqlCommand_Log.CommandTimeout = p_DBMacro_ConnectionInfos[intIndex].nCommandTimeOut;
 				} catch {
 					// 開けなかったら、開いた接続を閉じて状態を残さない（次の呼び出しで初期化し直す）
-					p_DBMacroStates[p_intIndex].DBMacro_State_SqlConnection.Close();
-					p_DBMacroStates[p_intIndex] = null;
+					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection.Close();
+					p_DBMacroStates[intIndex] = null;
 					throw;
 				}
 			}

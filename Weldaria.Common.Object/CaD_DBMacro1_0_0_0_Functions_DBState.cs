@@ -34,16 +34,16 @@ namespace Weldaria.Common.Object
             m_strUserSEQNo = Convert.ToString(p_htApplicationScope[CAD_DEFINE_M_Enviroment.USERSEQNO]);
         }
 
-        private DBMacro_State GetDBMarco_StateCallbyFillAndExecute(DBMacro_DB_Index p_DBMacro_DB_Index, int p_nM_SQL_SQLID, string p_strSQL, string p_strDataTableName)
+        private DBMacro_State GetDBMacro_StateCallbyFillAndExecute(DBMacro_DB_Index p_DBMacro_DB_Index, int p_nM_SQL_SQLID, string p_strSQL, string p_strDataTableName)
         {
             if (DBMacro_DB_Index.SelectedByCAD_M_SQL == p_DBMacro_DB_Index) {
                 return GetDBMacro_StateBySQLID(p_nM_SQL_SQLID);
             } else {
-                DBMacro_State p_DBMacro_State = GetDBMacro_StateByDBIndex(p_DBMacro_DB_Index);
-                p_DBMacro_State.nSQLNo = p_nM_SQL_SQLID;
-                p_DBMacro_State.strSQL = p_strSQL;
-                p_DBMacro_State.strDataTableName = p_strDataTableName;
-                return p_DBMacro_State;
+                DBMacro_State dbMacro_State = GetDBMacro_StateByDBIndex(p_DBMacro_DB_Index);
+                dbMacro_State.nSQLNo = p_nM_SQL_SQLID;
+                dbMacro_State.strSQL = p_strSQL;
+                dbMacro_State.strDataTableName = p_strDataTableName;
+                return dbMacro_State;
             }
         }
         
@@ -83,26 +83,26 @@ namespace Weldaria.Common.Object
                         bool bIsRowRock = System.Convert.ToBoolean(a_Row[CAD_DEFINE_DB.DB_COUNT_ZERO]["IsRowRock"]);
                         if (bIsRowRock)
                         {
-                            string p1 = strSQL.ToLower();
+                            string strLowerSQL = strSQL.ToLower();
                             // FROM とテーブル名の区切りは空白・タブ・改行のどれでもよく、テーブル名がSQLの最後でもよい
                             char[] a_WhiteSpace = { ' ', '\t', '\r', '\n' };
-                            int n = p1.IndexOf("from", CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO);
-                            n = p1.IndexOfAny(a_WhiteSpace, n);
+                            int n = strLowerSQL.IndexOf("from", CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO);
+                            n = strLowerSQL.IndexOfAny(a_WhiteSpace, n);
                             //
                             do
                             {
                                 n++;
-                            } while (n < p1.Length && char.IsWhiteSpace(p1, n));
-                            n = p1.IndexOfAny(a_WhiteSpace, n);
+                            } while (n < strLowerSQL.Length && char.IsWhiteSpace(strLowerSQL, n));
+                            n = strLowerSQL.IndexOfAny(a_WhiteSpace, n);
                             if (n < 0)
                             {
-                                n = p1.Length;
+                                n = strLowerSQL.Length;
                             }
                             //
-                            string p2 = strSQL.Substring(CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO, n);
-                            p2 = p2 + " with (XLOCK,ROWLOCK) ";
-                            p2 = p2 + strSQL.Substring(n);
-                            strSQL = p2;
+                            string strRowLockSQL = strSQL.Substring(CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO, n);
+                            strRowLockSQL = strRowLockSQL + " with (XLOCK,ROWLOCK) ";
+                            strRowLockSQL = strRowLockSQL + strSQL.Substring(n);
+                            strSQL = strRowLockSQL;
                         }
                         m_DBMacro_States[nIndex].strSQL = strSQL;
                     }
@@ -122,9 +122,9 @@ namespace Weldaria.Common.Object
                 }
                 return m_DBMacro_States[nIndex];
             }
-            catch (Exception p1)
+            catch (Exception Ex)
             {
-                throw p1;
+                throw Ex;
             }
         }
 
@@ -165,9 +165,9 @@ namespace Weldaria.Common.Object
                             DataRow[] a_DataRow = Static_m_dt_CAD_M_SQL.Select("IsCache='True'");
                             for (int i = 0; i < a_DataRow.Length; i++)
                             {
-                                int p_nM_SQL_SQLID = Convert.ToInt32(a_DataRow[i]["SEQNo"]);
-                                Log_Logging(DBMacro_DB_Index.User, CAD_DEFINE_M_Log_KindID.INFO_IMPORTANT, CAD_DEFINE_M_Log_CategoryID.DB_SQL_Fill_CACHE, CAD_DEFINE_M_Log_DETAILID.NOTHING, p_nM_SQL_SQLID.ToString(), null);
-                                htCacheTable.Add(p_nM_SQL_SQLID, Fill(p_nM_SQL_SQLID));
+                                int nM_SQL_SQLID = Convert.ToInt32(a_DataRow[i]["SEQNo"]);
+                                Log_Logging(DBMacro_DB_Index.User, CAD_DEFINE_M_Log_KindID.INFO_IMPORTANT, CAD_DEFINE_M_Log_CategoryID.DB_SQL_Fill_CACHE, CAD_DEFINE_M_Log_DETAILID.NOTHING, nM_SQL_SQLID.ToString(), null);
+                                htCacheTable.Add(nM_SQL_SQLID, Fill(nM_SQL_SQLID));
                             }
                             Static_m_ht_CacheTable = htCacheTable;
                         }
@@ -255,8 +255,8 @@ namespace Weldaria.Common.Object
         }
         private DataTable Fill_sub(DBMacro_DB_Index p_DBMacro_DB_Index, FillType p_FillType, int p_nM_SQL_SQLID, string p_strSQL, string p_strDataTableName, string[] p_strConditions, string[] p_SP_Params, SqlDbType[] p_SP_SqlTypes, ref int p_SP_ReturnValue)
         {
-            DBMacro_State p_DBMacro_State = GetDBMarco_StateCallbyFillAndExecute(p_DBMacro_DB_Index, p_nM_SQL_SQLID, p_strSQL, p_strDataTableName);
-            return CaD_DBMacro0_0_0_0_StaticFunctions.Static_Fill(p_DBMacro_State, p_FillType, p_strConditions, p_SP_Params, p_SP_SqlTypes, ref p_SP_ReturnValue);
+            DBMacro_State dbMacro_State = GetDBMacro_StateCallbyFillAndExecute(p_DBMacro_DB_Index, p_nM_SQL_SQLID, p_strSQL, p_strDataTableName);
+            return CaD_DBMacro0_0_0_0_StaticFunctions.Static_Fill(dbMacro_State, p_FillType, p_strConditions, p_SP_Params, p_SP_SqlTypes, ref p_SP_ReturnValue);
         }
         /// <summary>
         /// Update
@@ -295,8 +295,8 @@ namespace Weldaria.Common.Object
         }
         private int Execute_sub(DBMacro_DB_Index p_DBMacro_DB_Index, ExcecuteType p_ExecuteType, int p_nM_SQL_SQLID, string p_strSQL, string[] p_strConditions, string[] p_SP_Params, SqlDbType[] p_SP_SqlTypes, ref int p_SP_ReturnValue)
         {
-            DBMacro_State p_DBMacro_State = GetDBMarco_StateCallbyFillAndExecute(p_DBMacro_DB_Index, p_nM_SQL_SQLID, p_strSQL, null);
-            return CaD_DBMacro0_0_0_0_StaticFunctions.Static_Execute(p_DBMacro_State, p_ExecuteType, p_strConditions, p_SP_Params, p_SP_SqlTypes, ref p_SP_ReturnValue);
+            DBMacro_State dbMacro_State = GetDBMacro_StateCallbyFillAndExecute(p_DBMacro_DB_Index, p_nM_SQL_SQLID, p_strSQL, null);
+            return CaD_DBMacro0_0_0_0_StaticFunctions.Static_Execute(dbMacro_State, p_ExecuteType, p_strConditions, p_SP_Params, p_SP_SqlTypes, ref p_SP_ReturnValue);
         }
 
         /// <summary>
@@ -342,8 +342,8 @@ namespace Weldaria.Common.Object
         {
             try
             {
-                DBMacro_State p_DBMacro_State = GetDBMacro_StateByDBIndex(p_DBMacro_DB_Index);
-                CaD_DBMacro0_0_0_0_StaticFunctions.Static_Log_Logging(p_DBMacro_State, p_KindID, p_CategoryID, p_nDetailID, p_strDescription, p_ex);
+                DBMacro_State dbMacro_State = GetDBMacro_StateByDBIndex(p_DBMacro_DB_Index);
+                CaD_DBMacro0_0_0_0_StaticFunctions.Static_Log_Logging(dbMacro_State, p_KindID, p_CategoryID, p_nDetailID, p_strDescription, p_ex);
             }
             catch (Exception ex)
             {

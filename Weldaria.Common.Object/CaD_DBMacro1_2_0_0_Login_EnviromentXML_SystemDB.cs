@@ -35,9 +35,9 @@ namespace Weldaria.Common.Object
                 return false;
             }
             //パスワードのチェック
-            string strEncryptString = CaD_EncryptAndDecrypt.Static_DecryptByRC2(dt.Rows[0]["Password"].ToString());
+            string strDecryptString = CaD_EncryptAndDecrypt.Static_DecryptByRC2(dt.Rows[0]["Password"].ToString());
             //復号化してチェック
-            if (p_strPassword != strEncryptString)
+            if (p_strPassword != strDecryptString)
             {
                 strLoginErrorMessage = "パスワードが一致しません。もう一度入力するか、システム管理者にパスワードをリセットしてもらってください。";
                 return false;

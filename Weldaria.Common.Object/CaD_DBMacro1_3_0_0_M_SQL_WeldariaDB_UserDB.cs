@@ -26,17 +26,17 @@ namespace Weldaria.Common.Object
 
         /// <summary>SessionのStateの情報を、SqlConnectionMSgl[SqlConnection]へ格納する。
         /// </summary>
-        /// <param name="m_htOrganizationScope">OrganizationのState</param>
+        /// <param name="p_htOrganizationScope">OrganizationのState</param>
         /// <param name="p_htApplicationScope">ApplicationのState</param>
         /// <param name="p_strIPAddress">IPAddress</param>
         /// <param name="p_strSessionID">SessionID</param>
         /// <param name="p_strUserID">HTMLでの表示ID</param>
         /// <param name="p_strBrowserID">BrowserID</param>
         /// <param name="p_strFormCode">FormCode</param>
-        protected new void Init(Hashtable m_htOrganizationScope, Hashtable p_htApplicationScope, string p_strIPAddress, string p_strSessionID, string p_strUserID, string p_strBrowserID, string p_strFormCode)
+        protected new void Init(Hashtable p_htOrganizationScope, Hashtable p_htApplicationScope, string p_strIPAddress, string p_strSessionID, string p_strUserID, string p_strBrowserID, string p_strFormCode)
         {
             // The base state must be set up before GetCAD_MSQL, which reads it.
-            base.Init(m_htOrganizationScope, p_htApplicationScope, p_strIPAddress, p_strSessionID, p_strUserID, p_strBrowserID, p_strFormCode);
+            base.Init(p_htOrganizationScope, p_htApplicationScope, p_strIPAddress, p_strSessionID, p_strUserID, p_strBrowserID, p_strFormCode);
 
             GetCAD_MSQL();
         }

@@ -37,7 +37,7 @@ namespace Weldaria.Common.Object
 			nAdpIndex = GetAdpIndex(dAdpName);
 			if (nAdpIndex < 0) 
 			{
-				m_ArrayList.Add(new CaD_DataAdapters.List(dAdpName));
+				m_ArrayList.Add(new CaD_DataAdapters.AdapterEntry(dAdpName));
 				nAdpIndex = m_ArrayList.Count - 1;
 			}
 			m_dAdpName = dAdpName;
@@ -57,7 +57,7 @@ namespace Weldaria.Common.Object
 			// A negative index, as returned for an unknown name, gives false instead of throwing.
 			if (dAdpIndex >= 0) 
 			{
-				return ((CaD_DataAdapters.List)m_ArrayList[dAdpIndex]).m_bInitSchma;
+				return ((CaD_DataAdapters.AdapterEntry)m_ArrayList[dAdpIndex]).m_bInitSchma;
 			}
 			else 
 			{
@@ -72,7 +72,7 @@ namespace Weldaria.Common.Object
 		{
 			if (dAdpIndex >= 0) 
 			{
-				((CaD_DataAdapters.List)m_ArrayList[dAdpIndex]).m_bInitSchma = true;
+				((CaD_DataAdapters.AdapterEntry)m_ArrayList[dAdpIndex]).m_bInitSchma = true;
 			}
 		}
 
@@ -84,7 +84,7 @@ namespace Weldaria.Common.Object
 		private int GetAdpIndex(string dAdpName)
 		{
 			int nAdpIndex = 0;
-			foreach(CaD_DataAdapters.List cList in m_ArrayList)
+			foreach(CaD_DataAdapters.AdapterEntry cList in m_ArrayList)
 			{
 				if(cList.m_dAdpName == dAdpName)
 				{
@@ -108,17 +108,17 @@ namespace Weldaria.Common.Object
 		{
 			get
 			{
-				if (dAdpIndex>=0) return ((CaD_DataAdapters.List)m_ArrayList[dAdpIndex]).m_dAdpObj;
+				if (dAdpIndex>=0) return ((CaD_DataAdapters.AdapterEntry)m_ArrayList[dAdpIndex]).m_dAdpObj;
 				else return null;
 			}
 		}
 
-		private class List
+		private class AdapterEntry
 		{
 			public SqlDataAdapter m_dAdpObj = null;
 			public string  m_dAdpName = null;
 			public bool	  m_bInitSchma = false;
-			public List(string dAdpName)
+			public AdapterEntry(string dAdpName)
 			{
 				m_dAdpName		= dAdpName;
 				m_dAdpObj		= new SqlDataAdapter();
@@ -127,7 +127,7 @@ namespace Weldaria.Common.Object
 			/// <summary>
 			/// The finalizer disposes the adapter; nothing else in this class disposes it.
 			/// </summary>
-			~List()
+			~AdapterEntry()
 			{
 				m_dAdpObj.Dispose();
 			}

@@ -130,7 +130,7 @@ namespace Weldaria.Common.Object
 		/// <revisions>
 		/// <revision date="2008/08/11">新規作成</revision>
 		/// </revisions>
-		public const string LDAPSSEMILASLA = "LDAP://";
+		public const string LDAPCOLONSLASHSLASH = "LDAP://";
 		/// <summary>
 		/// CNEQ = "CN=";
 		/// </summary>
@@ -184,7 +184,7 @@ namespace Weldaria.Common.Object
 			try
 			{
 				// Bind to the native AdsObject to force authentication.
-				using (DirectoryEntry dirEntry = new DirectoryEntry( LDAPSSEMILASLA + strDomainName, strNTAccount, strNTPassword ))
+				using (DirectoryEntry dirEntry = new DirectoryEntry( LDAPCOLONSLASHSLASH + strDomainName, strNTAccount, strNTPassword ))
 				{
 					object obj = dirEntry.NativeObject;
 					blnValid = true;
@@ -213,7 +213,7 @@ namespace Weldaria.Common.Object
 				using (DirectoryEntry objADPath = new DirectoryEntry( "LDAP://RootDSE" ))
 				{
 					string strdefaultNamingContext = objADPath.Properties[ "defaultNamingContext" ][ 0 ] as string;
-					strADPath = LDAPSSEMILASLA + strdefaultNamingContext;
+					strADPath = LDAPCOLONSLASHSLASH + strdefaultNamingContext;
 				}
 			}
 			catch (System.Exception expNTAuthentication)
@@ -462,7 +462,7 @@ namespace Weldaria.Common.Object
 		/// </revisions>
 		public string GetFormatDirectoryPath()
 		{
-			return m_directoryEntry.Path.Substring( LDAPSSEMILASLA.Length );
+			return m_directoryEntry.Path.Substring( LDAPCOLONSLASHSLASH.Length );
 		}
 		#endregion
 		#region private GetADCondition

@@ -165,19 +165,19 @@ namespace Weldaria.Common.Object
         {
             // Path 1 has priority, then path 2, then path 3. The first folder that exists wins,
             // and the existing ones are not created.
-            if (Directory.Exists(Static_Static_EAP_System_Path_1()) == true)
+            if (Directory.Exists(Static_GetEAP_System_Path_1()) == true)
             {
-                Static_EAPSystemPath = Static_Static_EAP_System_Path_1();
+                Static_EAPSystemPath = Static_GetEAP_System_Path_1();
             }
             else
-                if (Directory.Exists(Static_Static_EAP_System_Path_2()) == true)
+                if (Directory.Exists(Static_GetEAP_System_Path_2()) == true)
                 {
-                    Static_EAPSystemPath = Static_Static_EAP_System_Path_2();
+                    Static_EAPSystemPath = Static_GetEAP_System_Path_2();
                 }
                 else
-                    if (Directory.Exists(Static_Static_EAP_System_Path_3()) == true)
+                    if (Directory.Exists(Static_GetEAP_System_Path_3()) == true)
                     {
-                        Static_EAPSystemPath = Static_Static_EAP_System_Path_3();
+                        Static_EAPSystemPath = Static_GetEAP_System_Path_3();
                     }
                     else
                     {
@@ -247,17 +247,17 @@ namespace Weldaria.Common.Object
             return Static_EAPDB_User_Version;
         }
 
-        private static string Static_Static_EAP_System_Path_1()
+        private static string Static_GetEAP_System_Path_1()
         {
             return Static_EAP_System_Path_1;
         }
 
-        private static string Static_Static_EAP_System_Path_2()
+        private static string Static_GetEAP_System_Path_2()
         {
             return Static_EAP_System_Path_2;
         }
 
-        private static string Static_Static_EAP_System_Path_3()
+        private static string Static_GetEAP_System_Path_3()
         {
             return Static_EAP_System_Path_3;
         }
