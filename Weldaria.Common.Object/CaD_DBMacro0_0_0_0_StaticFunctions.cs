@@ -285,7 +285,7 @@ namespace Weldaria.Common.Object {
 				}
 
 				if ( p_FillType == FillType.Schema ) {
-					object o = objDataAdapter.FillSchema( p_dbMacro_State.DBMacro_State_DataSet, SchemaType.Mapped, p_dbMacro_State.strDataTableName );
+					objDataAdapter.FillSchema( p_dbMacro_State.DBMacro_State_DataSet, SchemaType.Mapped, p_dbMacro_State.strDataTableName );
 				} else {
 					nYoukouSU = objDataAdapter.Fill( p_dbMacro_State.DBMacro_State_DataSet, p_dbMacro_State.strDataTableName );
 
@@ -340,7 +340,7 @@ namespace Weldaria.Common.Object {
 					p_DBMacroStates[intIndex].DBMacro_State_SqlConnection.Open();
 
 					p_DBMacroStates[intIndex].DBMacro_State_DataSet = new DataSet();
-					p_DBMacroStates[intIndex].DBMacro_State_DataAdapters = new CaD_DataAdapters(); ;
+					p_DBMacroStates[intIndex].DBMacro_State_DataAdapters = new CaD_DataAdapters();
 					p_DBMacroStates[intIndex].DBMacro_State_sqlTransaction = null;
 					p_DBMacroStates[intIndex].DBMacro_State_TransactionMode = TransactionMode.Nothing;
 					p_DBMacroStates[intIndex].DBMacro_State_nCommandTimeOut = p_DBMacro_ConnectionInfos[intIndex].nCommandTimeOut;
@@ -372,8 +372,7 @@ namespace Weldaria.Common.Object {
 		/// <param name="nConnectionTimeOut">コネクションタイムアウト</param>
 		/// <returns>Ｓｔｒｉｎｇ</returns>
 		public static string Static_MakeConnectionStringForSQLServer( string strDBServer, string strDBName, string strDBUser, string strDBPass, int nConnectionTimeOut ) {
-			string strConnect = "data source=" + strDBServer + ";initial catalog=" + strDBName + ";user=" + strDBUser + ";password=" + strDBPass + ";Connect Timeout=" + nConnectionTimeOut.ToString() +";";
-			return strConnect;
+			return "data source=" + strDBServer + ";initial catalog=" + strDBName + ";user=" + strDBUser + ";password=" + strDBPass + ";Connect Timeout=" + nConnectionTimeOut.ToString() +";";
 		}
 
 		#region DB操作
@@ -390,9 +389,7 @@ namespace Weldaria.Common.Object {
 				while ( intArrayIndex < p_arraystrCondition.Length ) {
 					index = p_strSQL.IndexOf( "?", index );
 					if ( index == -1 ) {
-						Exception Ex = new Exception( "Error; DBMacro; ReplaceQuestion; ?の数と条件の数が一致していません。; 条件数=" + p_arraystrCondition.Length + "; SQL=「" + p_strSQL + "」" );
-
-						throw Ex;
+						throw new Exception( "Error; DBMacro; ReplaceQuestion; ?の数と条件の数が一致していません。; 条件数=" + p_arraystrCondition.Length + "; SQL=「" + p_strSQL + "」" );
 					}
 					int nStart = index, nLength = 1;
 					string strValue = p_arraystrCondition[intArrayIndex];
@@ -478,11 +475,9 @@ namespace Weldaria.Common.Object {
 		/// <returns>更新数</returns>
 		public static int Static_Update( DBMacro_State p_dbMacro_State, string strUserSEQNo ) {
 			int intYoukouSU = CAD_DEFINE_ERROR.DB_EXCEPTION;
-			string[][] arraystrErrors = new string[0][];
+			string[][] arraystrErrors = null;
 			int i = 0, j = 0;
 			string strErrorMsg = null;
-
-			arraystrErrors = null;
 
 			try {
 				try {
@@ -493,9 +488,7 @@ namespace Weldaria.Common.Object {
 						dataTable.Rows[0].EndEdit();
 					}
 
-					SqlDataAdapter sqlDataAdapter = new SqlDataAdapter();
-
-					sqlDataAdapter = p_dbMacro_State.DBMacro_State_DataAdapters[p_dbMacro_State.strDataTableName];
+					SqlDataAdapter sqlDataAdapter = p_dbMacro_State.DBMacro_State_DataAdapters[p_dbMacro_State.strDataTableName];
 
 					foreach ( DataRow row in dataTable.Rows ) {
 						Static_Log_Logging( p_dbMacro_State, CAD_DEFINE_M_Log_KindID.INFO, CAD_DEFINE_M_Log_CategoryID.DB_SQL_UPDATE, CAD_DEFINE_M_Log_DETAILID.NOTHING, "RowState=" + row.RowState.ToString() + row.ToString(), null );
@@ -545,8 +538,7 @@ namespace Weldaria.Common.Object {
 					intYoukouSU = sqlDataAdapter.Update( p_dbMacro_State.DBMacro_State_DataSet, p_dbMacro_State.strDataTableName );
 
 					// エラーチェック
-					System.Data.DataSet dsTablesHasErrors = new DataSet();
-					dsTablesHasErrors = p_dbMacro_State.DBMacro_State_DataSet;
+					DataSet dsTablesHasErrors = p_dbMacro_State.DBMacro_State_DataSet;
 
 					foreach ( DataRow row in dsTablesHasErrors.Tables[p_dbMacro_State.strDataTableName].Rows ) {
 						if ( row.HasErrors ) {
@@ -651,7 +643,6 @@ namespace Weldaria.Common.Object {
 				}
 
 				if ( p_ExcecuteType == ExcecuteType.StoredProcedure ) {
-					objSqlParameter = null;
 					Static_SP_SetParameater( sqlCommand, ref objSqlParameter, p_SP_Params, p_SP_SqlTypes, p_strConditions );
 				}
 
@@ -757,19 +748,19 @@ namespace Weldaria.Common.Object {
 					sqlCommandLog.Parameters.AddWithValue( "@CategoryName", p_CategoryID.ToString() );
 					sqlCommandLog.Parameters.AddWithValue( "@DetailID", (int)p_nDetailID );
 					sqlCommandLog.Parameters.AddWithValue( "@DetailName", p_nDetailID.ToString() );
-					sqlCommandLog.Parameters.AddWithValue( "@IPAddress", (object)p_dbMacro_State.strIPAddress ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@SessionID", (object)p_dbMacro_State.strSessionID ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@UserID", (object)p_dbMacro_State.strUserID ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@BrowserID", (object)p_dbMacro_State.strBrowserID ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@FormCode", (object)p_dbMacro_State.strFormCode ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@OrganizationSEQNo", (object)p_dbMacro_State.strOrganizationSEQNo ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@UserSEQNo", (object)p_dbMacro_State.strUserSEQNo ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@IPAddress", p_dbMacro_State.strIPAddress ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@SessionID", p_dbMacro_State.strSessionID ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@UserID", p_dbMacro_State.strUserID ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@BrowserID", p_dbMacro_State.strBrowserID ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@FormCode", p_dbMacro_State.strFormCode ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@OrganizationSEQNo", p_dbMacro_State.strOrganizationSEQNo ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@UserSEQNo", p_dbMacro_State.strUserSEQNo ?? "" );
 					sqlCommandLog.Parameters.AddWithValue( "@DBID", (int)p_dbMacro_State.DBMacro_State_DBMacro_DB_Index );
 					sqlCommandLog.Parameters.AddWithValue( "@DBName", p_dbMacro_State.DBMacro_State_DBMacro_DB_Index.ToString() );
-					sqlCommandLog.Parameters.AddWithValue( "@Description", (object)strDescription ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@ErrorSource", (object)strErrorSource ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@ErrorMessage", (object)strErrorMessage ?? "" );
-					sqlCommandLog.Parameters.AddWithValue( "@ExceptionStacktrace", (object)strExceptionStacktrace ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@Description", strDescription ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@ErrorSource", strErrorSource ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@ErrorMessage", strErrorMessage ?? "" );
+					sqlCommandLog.Parameters.AddWithValue( "@ExceptionStacktrace", strExceptionStacktrace ?? "" );
 
 					sqlCommandLog.CommandText = sql;
 					sqlCommandLog.ExecuteNonQuery();

@@ -51,7 +51,7 @@ namespace Weldaria.Common.Object
 			for(int i =CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO;i<p_Value.Length;i++)
 			{ 
 				dbl_Days     = Static_GetTimeSpanDays(p_Date[CAD_DEFINE_ARRAY.ARRAY_COUNT_ZERO],p_Date[i]);
-				dRet     = dRet + (double)(p_Value[i]/(Math.Pow(1+p_Rate,dbl_Days/CONST_dYear)));
+				dRet     = dRet + p_Value[i]/(Math.Pow(1+p_Rate,dbl_Days/CONST_dYear));
 			}
 			return dRet;
 		}         // Static_XNPV
@@ -66,8 +66,7 @@ namespace Weldaria.Common.Object
 		{
 			DateTime dtFrom = Convert.ToDateTime(p_dtFrom);
 			DateTime dtTo   = Convert.ToDateTime(p_dtTo);
-			double dRet     = Convert.ToDouble(dtTo.Subtract(dtFrom).Days.ToString());
-			return dRet;
+			return dtTo.Subtract(dtFrom).Days;
 		}//Static_GetTimeSpanDays
 
 	}
@@ -808,9 +807,8 @@ namespace Weldaria.Common.Object
 		/// </revisions>
 		public static string MakeFileNameAddSufix( string p_strFIleName, string p_suffix )
 		{
-			string strReturnFileName = System.IO.Path.GetFileNameWithoutExtension( p_strFIleName ) +
+			return System.IO.Path.GetFileNameWithoutExtension( p_strFIleName ) +
 								  p_suffix + System.IO.Path.GetExtension( p_strFIleName );
-			return strReturnFileName;
 		}
 		
 		/// <summary>
@@ -1415,7 +1413,7 @@ namespace Weldaria.Common.Object
 		/// <summary>
 		/// 定数　ノーエラー
 		/// </summary>
-		public readonly static int NOT_ERROR = -0;
+		public readonly static int NOT_ERROR = 0;
 
 		/// <summary>
 		/// 定数　データベース リーゼント　ＺＥＲＯ　エラー

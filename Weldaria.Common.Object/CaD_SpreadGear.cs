@@ -60,7 +60,6 @@ namespace Weldaria.Common.Object
                     //
                     if (sgwb.ActiveWorkbookSet.Workbooks.Count == 0)
                     {
-                        wb_List = null;
                         wb_List = sgwb.ActiveWorkbookSet.Workbooks.Add();
                         spreadGearWorkBookManager.listWorkSheet = wb_List.Worksheets[0];
                         wb_List = null;

@@ -24,8 +24,7 @@ namespace Weldaria.Win.Class
                 System.IO.FileStream fileStream = new System.IO.FileStream(XMLAtExecutablePathFullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 try
                 {
-                    SettingsAtExecutePath[] settingsAtExecutePaths = (SettingsAtExecutePath[])serial.Deserialize(fileStream);
-                    return settingsAtExecutePaths;
+                    return (SettingsAtExecutePath[])serial.Deserialize(fileStream);
                 }
                 finally
                 {

@@ -106,7 +106,7 @@ namespace Weldaria.Win.UserControl
             }
             catch (Exception ex)
             {
-                MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Weldaria.Win.UserControl
             }
             catch (Exception ex)
             {
-                MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -130,7 +130,7 @@ namespace Weldaria.Win.UserControl
             }
             catch (Exception ex)
             {
-                MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -156,7 +156,7 @@ namespace Weldaria.Win.UserControl
           }
           catch (Exception ex)
           {
-            MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
           }
         }
 
@@ -175,7 +175,7 @@ namespace Weldaria.Win.UserControl
           }
           catch (Exception ex)
           {
-            MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
           }
         }
 
@@ -206,7 +206,7 @@ namespace Weldaria.Win.UserControl
             }
             catch (Exception ex)
             {
-              MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+              MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         private void backgroundWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
@@ -516,7 +516,7 @@ namespace Weldaria.Win.UserControl
                               // directory takes 0 (change at next logon) or -1 (set to now), so 1 is
                               // written as -1. Text that is not an integer makes int.Parse throw, and
                               // the catch below also marks the row NG.
-                              if ((nLastSet == 0 || nLastSet == 1))
+                              if (nLastSet == 0 || nLastSet == 1)
                               {
                                   DirEntry.Properties["pwdLastSet"].Value = nLastSet == 1 ? -1 : nLastSet;
                               }
@@ -613,7 +613,7 @@ namespace Weldaria.Win.UserControl
             }
             catch (Exception ex)
             {
-              MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+              MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -675,7 +675,7 @@ namespace Weldaria.Win.UserControl
             }
             catch (Exception ex)
             {
-              MessageBox.Show(this.ParentForm, ex.Message.ToString(), this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+              MessageBox.Show(this.ParentForm, ex.Message, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }
