@@ -73,7 +73,7 @@ namespace Weldaria.Common.Object
 
 	#endregion
 
-	#region "CaD_ParamParameter.class（CaD_Parameterクラス -> ＣａＤ＿ＭＡＴＨ）"
+	#region "CaD_ThreadParam.class（CaD_ThreadParamクラス -> ＣａＤ＿ＭＡＴＨ）"
 	/// <summary>
 	/// スレッドParamクラス <- ＣａＤ＿ＭＡＴＨ
 	/// </summary>
@@ -1079,7 +1079,7 @@ namespace Weldaria.Common.Object
 
 	#endregion
 
-	#region "CAD_DB_SQL クラス定義（  -> ＣａＤ＿ＭＡＴＨ）"
+	#region "CAD_DB_MACRO クラス定義（  -> ＣａＤ＿ＭＡＴＨ）"
 	/// <summary>
 	///  -> ＣａＤ＿ＭＡＴＨ 
 	/// </summary>
@@ -1189,7 +1189,7 @@ namespace Weldaria.Common.Object
 	}
 	#endregion
 
-	#region "CAD_DEFINE_DB クラス定義 （データベース用じっけ数値実験クラスー> ＣａＤ＿ＭＡＴＨ）  "
+	#region "CAD_DEFINE_DB クラス定義 （データベース用数値定数クラス -> ＣａＤ＿ＭＡＴＨ）  "
 	/// <summary>
 	/// データベース用定数クラス -- > ＣａＤ＿ＭＡＴＨ
 	/// </summary>
@@ -1296,7 +1296,7 @@ namespace Weldaria.Common.Object
 	}
 	#endregion
 
-	#region "CAD_DEFINE_ARRAY クラス定義 （配列用じっけ数値実験クラスー> ＣａＤ＿ＭＡＴＨ）  "
+	#region "CAD_DEFINE_ARRAY クラス定義 （配列用数値定数クラス -> ＣａＤ＿ＭＡＴＨ）  "
 	/// <summary>
 	/// 配列用定数クラス -- > ＣａＤ＿ＭＡＴＨ
 	/// </summary>
@@ -1388,15 +1388,15 @@ namespace Weldaria.Common.Object
 	}
 	#endregion
 
-	#region "CAD_DEFINE_ERROR クラス定義 （エラー用じっけ数値実験クラスー> ＣａＤ＿ＭＡＴＨ）  "
+	#region "CAD_DEFINE_ERROR クラス定義 （エラー用数値定数クラス -> ＣａＤ＿ＭＡＴＨ）  "
 	/// <summary>
-	/// エラー用数値実験クラス
+	/// エラー用数値定数クラス
 	/// </summary>
 	/// <remarks>
 	/// <para>
 	///		<strong>
 	/// Ｃａｄｒｅｅ＿Ｃｏｍｍｏｎ＿Ｏｂｊｅｃｔ
-	/// エラー用数値実験クラス
+	/// エラー用数値定数クラス
 	/// </strong>
 	/// </para>
 	/// <p>
@@ -1408,7 +1408,7 @@ namespace Weldaria.Common.Object
 	/// </revisions>
 	public static class CAD_DEFINE_ERROR
 	{
-		#region エラー用数値実験
+		#region エラー用数値定数
 
 		/// <summary>
 		/// 定数　ノーエラー
@@ -1428,7 +1428,7 @@ namespace Weldaria.Common.Object
 	}
 	#endregion
 
-	#region "CAD_DEFINE_M_Enviroment （ 管理系マスタ 環境情報 定数実験クラス）  "
+	#region "CAD_DEFINE_M_Enviroment （ 管理系マスタ 環境情報 定数クラス）  "
 	/// <summary>
 	/// 管理系マスタ 環境情報 定数
 	/// </summary>
