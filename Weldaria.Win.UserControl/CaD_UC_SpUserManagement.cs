@@ -452,7 +452,7 @@ namespace Weldaria.Win.UserControl
                       if (objAccount == null)
                       {
                           //NG; アカウント名がNULLです。
-                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value = "NG; Error(Account)=アカウント名がNULLです。";
+                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value = "NG; Error(Account)=アカウント名がNULLです。";
                           // The continue skips the ReleaseLock at the end of the loop body, so the
                           // lock must be released here before moving to the next row.
                           this.workbookView1.ReleaseLock();
@@ -470,7 +470,7 @@ namespace Weldaria.Win.UserControl
                       catch (Exception)
                       {
                           //NG; ADの検索に失敗しました。
-                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value = "NG; Error(Account)=ADの検索に失敗しました。";
+                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value = "NG; Error(Account)=ADの検索に失敗しました。";
                           // The search failed or found nothing, so there is no entry to update. As
                           // above, the lock is released before continue.
                           this.workbookView1.ReleaseLock();
@@ -480,7 +480,7 @@ namespace Weldaria.Win.UserControl
                       bool bFlagOfError = false;
 
                       // 詳細情報クリア
-                      this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value = "";
+                      this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value = "";
 
                       // 行ごとのパスワード変更
                       object objPassword;
@@ -495,13 +495,13 @@ namespace Weldaria.Win.UserControl
                           {
                               // An empty password cell leaves the password unchanged, and the row
                               // can still be OK.
-                              this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value += "; Info(Password)=SKIP";
+                              this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value += "; Info(Password)=SKIP";
                           }
                       }
                       catch (Exception)
                       {
                           bFlagOfError = true;
-                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value += "; Error(Password)=設定に失敗しました。";
+                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value += "; Error(Password)=設定に失敗しました。";
                       }
 
                       // 行ごとの次回ログオン変更
@@ -523,19 +523,19 @@ namespace Weldaria.Win.UserControl
                               else
                               {
                                   bFlagOfError = true;
-                                  this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value += "; Error(pwdLastSet)=0or1以外が指定されました。";
+                                  this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value += "; Error(pwdLastSet)=0or1以外が指定されました。";
                               }
                           }
                           else
                           {
                               // An empty pwdLastSet cell leaves the flag unchanged.
-                              this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value += "; Info(pwdLastSet)=SKIP";
+                              this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value += "; Info(pwdLastSet)=SKIP";
                           }
                       }
                       catch (Exception)
                       {
                           bFlagOfError = true;
-                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value += "; Error(pwdLastSet)=設定に失敗しました。";
+                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value += "; Error(pwdLastSet)=設定に失敗しました。";
                       }
 
                       // 行ごとの更新
@@ -548,7 +548,7 @@ namespace Weldaria.Win.UserControl
                       catch (Exception ex)
                       {
                           bFlagOfError = true;
-                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value += "; Error(CommitChanges)=失敗しました。" + ex.Message;
+                          this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value += "; Error(CommitChanges)=失敗しました。" + ex.Message;
                       }
                       DirEntry.Dispose();
 
@@ -566,7 +566,7 @@ namespace Weldaria.Win.UserControl
                       // Every message is appended with a leading "; ", so putting OK or NG in
                       // front gives, for example, "OK; Info(Password)=SKIP". A row where both
                       // cells were empty and the commit succeeded shows just "OK".
-                      this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value = strOkOrNg + this.m_ThreadParam.wbManager.listWorkSheet.Cells[i + ROW_DETAIL, COLUMN_Infomation].Value;
+                      this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value = strOkOrNg + this.m_ThreadParam.wbManager.listWorkSheet.Cells[IDX_Row, COLUMN_Infomation].Value;
 
                       // Only rows that reach this point are counted. Rows skipped for a missing
                       // account or a failed search are not counted, so the completion message can
