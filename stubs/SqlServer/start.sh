@@ -26,11 +26,16 @@ VER=$(ls /etc/postgresql | sort -n | tail -1)
 HBA=/etc/postgresql/$VER/main/pg_hba.conf
 if ! grep -Eq '^host\s+all\s+all\s+127\.0\.0\.1/32\s+(md5|scram-sha-256)' "$HBA"; then
   echo "host all all 127.0.0.1/32 scram-sha-256" >> "$HBA"
-  pg_ctlcluster "$VER" main status >/dev/null 2>&1 && pg_ctlcluster "$VER" main reload
+  pg_ctlcluster "$VER" main status >/dev/null 2>&1 && { pg_ctlcluster "$VER" main reload || true; }
 fi
-pg_ctlcluster "$VER" main status >/dev/null 2>&1 || pg_ctlcluster "$VER" main start
+# A server that is still being stopped when this starts (or a pid file left by one) may look as if it ran:
+# until it answers, the cluster is started again whenever pg_lsclusters finds no server process.
 PSQL="runuser -u postgres -- psql -q -v ON_ERROR_STOP=1"
-for i in $(seq 50); do $PSQL -c "SELECT 1" >/dev/null 2>&1 && break; sleep 0.2; done
+for i in $(seq 150); do
+  $PSQL -c "SELECT 1" >/dev/null 2>&1 && break
+  pg_lsclusters -h "$VER" main | grep -qw online || pg_ctlcluster "$VER" main start >/dev/null 2>&1 || true
+  sleep 0.2
+done
 $PSQL -c "DO \$\$BEGIN IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'eapuser') THEN CREATE ROLE eapuser; END IF; END\$\$;" \
       -c "ALTER ROLE eapuser LOGIN CREATEDB PASSWORD 'eappass';"
 

@@ -8,7 +8,7 @@ PORT=${WELDARIA_LDAP_PORT:-3890}
 DATA=${WELDARIA_LDAP_DATA:-/tmp/weldaria-ldap}
 if [ -s "$DATA/slapd.pid" ]; then
   PID=$(cat "$DATA/slapd.pid")
-  if kill "$PID" 2>/dev/null; then
+  if grep -q slapd "/proc/$PID/cmdline" 2>/dev/null && kill "$PID" 2>/dev/null; then
     for i in $(seq 50); do kill -0 "$PID" 2>/dev/null || break; sleep 0.1; done
   fi
 fi
