@@ -24,16 +24,18 @@ if ! command -v pg_ctlcluster >/dev/null; then
 fi
 VER=$(ls /etc/postgresql | sort -n | tail -1)
 HBA=/etc/postgresql/$VER/main/pg_hba.conf
+# A server that is still being stopped when this starts (or a pid file left by one) may look as if it ran
+# to "pg_ctlcluster status"; pg_lsclusters looks for the server process itself.
+online() { pg_lsclusters -h "$VER" main | grep -qw online; }
 if ! grep -Eq '^host\s+all\s+all\s+127\.0\.0\.1/32\s+(md5|scram-sha-256)' "$HBA"; then
   echo "host all all 127.0.0.1/32 scram-sha-256" >> "$HBA"
-  pg_ctlcluster "$VER" main status >/dev/null 2>&1 && { pg_ctlcluster "$VER" main reload || true; }
+  online && { pg_ctlcluster "$VER" main reload || true; }
 fi
-# A server that is still being stopped when this starts (or a pid file left by one) may look as if it ran:
-# until it answers, the cluster is started again whenever pg_lsclusters finds no server process.
+# Until it answers, the cluster is started again whenever no server process runs.
 PSQL="runuser -u postgres -- psql -q -v ON_ERROR_STOP=1"
 for i in $(seq 150); do
   $PSQL -c "SELECT 1" >/dev/null 2>&1 && break
-  pg_lsclusters -h "$VER" main | grep -qw online || pg_ctlcluster "$VER" main start >/dev/null 2>&1 || true
+  online || pg_ctlcluster "$VER" main start >/dev/null || true
   sleep 0.2
 done
 $PSQL -c "DO \$\$BEGIN IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'eapuser') THEN CREATE ROLE eapuser; END IF; END\$\$;" \
